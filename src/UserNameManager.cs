@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace Assets.Scripts
+{
+	public class UserNameManager : MonoBehaviour
+	{
+		private const string Username = "UserName";
+
+		public static string UserName
+		{
+			get
+			{
+				var username = PlayerPrefs.GetString(Username, null);
+				if (string.IsNullOrEmpty(username))
+				{
+					username = CreateRandomUserName();
+					// The generated name is stored on first read, so it stays the same afterwards.
+					UserName = username;
+				}
+
+				return username;
+			}
+			set
+			{
+				PlayerPrefs.SetString(Username, value);
+				PlayerPrefs.Save();
+			}
+		}
+
+		private static string CreateRandomUserName()
+		{
+			// The upper bound is exclusive, so the number always has ten digits.
+			return "Player_" + Random.Range(1000000000, int.MaxValue);
+		}
+	}
+}
