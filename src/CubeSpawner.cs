@@ -180,15 +180,14 @@ namespace Assets.Scripts
             // not shrink it keeps the new size.
             if (Mathf.Abs(diffScale.x) > 0.01f)
             {
-                // As written this is new minus old, so the size is negative when the block
-                // shrinks.
-                spawnLocalScale.x = orignalNewScale.x - originalCubeScale.x;
+                // The cut piece is as wide as what was cut off: old minus new.
+                spawnLocalScale.x = originalCubeScale.x - orignalNewScale.x;
                 currentPosition.x += originalCubeScale.x * xOffset;
 
             }
             if (Mathf.Abs(diffScale.z) > 0.01f)
             {
-                spawnLocalScale.z = orignalNewScale.z - originalCubeScale.z;
+                spawnLocalScale.z = originalCubeScale.z - orignalNewScale.z;
                 currentPosition.z += originalCubeScale.z * yOffset;
             }
 

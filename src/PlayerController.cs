@@ -156,10 +156,10 @@ namespace Assets.Scripts
 				return;
 			}
 
-			// The streak has already been incremented, so the first perfect drop plays clip 1. The
-			// index wraps: with 5 clips, a streak of 6 plays clip 1 again. PerfectHitClips must
-			// not be empty.
-			_perfectHitAudioSource.PlayOneShot(PerfectHitClips[_perfectSetsInARow % PerfectHitClips.Length]);
+			// The sound index counts from 0 within a streak, so the first perfect drop plays clip 0.
+			// The index wraps: with 5 clips, the sixth perfect drop plays clip 0 again.
+			// PerfectHitClips must not be empty.
+			_perfectHitAudioSource.PlayOneShot(PerfectHitClips[_perfectHitSoundIndex % PerfectHitClips.Length]);
 		}
 
 		private void CheckRegainSize()

@@ -1,5 +1,4 @@
 using System;
-using Prime31;
 using UnityEngine;
 using UnityEngine.Analytics;
 

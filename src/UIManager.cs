@@ -8,9 +8,9 @@ namespace Assets.Scripts
 	{
 		public static UIManager Instance { get; private set; }
 
-		private UIPanel MainMenuPanel, InGamePanel, GameOverPanel;
+		public UIPanel MainMenuPanel, InGamePanel, GameOverPanel;
 
-		private Dictionary<UIPanel, TweenAlpha> _tweenAlphas;
+		private Dictionary<UIPanel, TweenAlpha> _tweenAlphas = new Dictionary<UIPanel, TweenAlpha>();
 
 		private void Awake()
 		{

@@ -12,7 +12,7 @@ namespace Assets.Scripts.ServerCommunication
 	public class ScoreManager : MonoBehaviour
 	{
 		private static ScoreManager _instance;
-		private static string url = "https://statistics.example/RainbowStack/";
+		private static string url => Environment.GetEnvironmentVariable("SCORE_SERVER_URL") ?? "https://statistics.example/RainbowStack/";
 
 		/// <summary>
 		/// The stored ID is checked first, then Android's Build.SERIAL, then a generated GUID. Only
