@@ -248,7 +248,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
 
-        public void Play() => Debug.Log("Sound: " + gameObject.name + " plays " + clip?.name);
+        public void Play() => Debug.Log("Sound: " + gameObject.name + " plays " + (clip == null ? "no clip" : clip.name));
 
         public void Stop() => Debug.Log("Sound: " + gameObject.name + " stops");
 
