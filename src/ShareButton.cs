@@ -50,6 +50,7 @@ namespace Assets.Scripts
 			RenderTexture.active = currentRenderTexture;
 
 			var bytes = imageOverview.EncodeToPNG();
+			Destroy(imageOverview);
 			ShareManager.PerformShare(bytes);
 
 			share = false;

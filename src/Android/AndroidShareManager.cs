@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 
@@ -8,9 +7,8 @@ namespace Assets.Scripts.Android
     {
         public static void ShareImage(byte[] imageBytes, string subject, string title, string message)
         {
-            // A fresh GUID per share keeps earlier files from being overwritten while another app
-            // may still be reading them.
-            string tempUri = Application.persistentDataPath + "/RainbowStack_" + Guid.NewGuid() + ".png";
+            // Each share replaces the last one's file, so screenshots do not pile up.
+            string tempUri = Application.persistentDataPath + "/RainbowStack.png";
 
             // Save the screenshot as PNG file
             if (File.Exists(tempUri))

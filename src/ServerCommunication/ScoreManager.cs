@@ -31,6 +31,7 @@ namespace Assets.Scripts.ServerCommunication
 
 				var clazz = new AndroidJavaObject("android.os.Build");
 				id = clazz.GetStatic<string>("SERIAL");
+				clazz.Dispose();
 				if (string.IsNullOrEmpty(id))
 				{
 					id = "fallback_" + Guid.NewGuid();
@@ -48,7 +49,7 @@ namespace Assets.Scripts.ServerCommunication
 			{
 				if (_instance == null)
 				{
-					_instance = new ScoreManager();
+					_instance = new GameObject("ScoreManager").AddComponent<ScoreManager>();
 				}
 				return _instance;
 			}
@@ -101,7 +102,13 @@ namespace Assets.Scripts.ServerCommunication
 			}
 
 			var www = new WWW(url + "UploadHighscore", Encoding.UTF8.GetBytes(encryptedData), headers);
-			yield return null;
+
+			while (!www.isDone)
+			{
+				yield return new WaitForSeconds(0.5f);
+			}
+
+			www.Dispose();
 		}
 
 		/// <summary>
@@ -135,15 +142,19 @@ namespace Assets.Scripts.ServerCommunication
 				yield return new WaitForSeconds(0.5f);
 			}
 
+			DownloadHighscoreResponse response;
 			try
 			{
 				var data = Convert.FromBase64String(www.text);
-				callback(XmlSerializationHelper.Deserialize<DownloadHighscoreResponse>(IngameCryptoManager.Decrypt(data)));
+				response = XmlSerializationHelper.Deserialize<DownloadHighscoreResponse>(IngameCryptoManager.Decrypt(data));
 			}
 			catch
 			{
-				callback(null);
+				response = null;
 			}
+
+			www.Dispose();
+			callback(response);
 		}
 	}
 }

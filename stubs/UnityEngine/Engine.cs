@@ -211,7 +211,14 @@ namespace UnityEngine
     {
         public string name;
 
-        public static void Destroy(Object obj) => Engine.Destroy((GameObject)obj);
+        /// <summary>A GameObject goes at the frame's end; other objects hold nothing to free.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj is GameObject gameObject)
+            {
+                Engine.Destroy(gameObject);
+            }
+        }
 
         /// <summary>Given a component, keeps the component's whole object.</summary>
         public static void DontDestroyOnLoad(Object target) =>

@@ -109,6 +109,11 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
 
+        /// <summary>Nothing native is held here to free.</summary>
+        public void Dispose()
+        {
+        }
+
         private static async Task<string> Send(HttpRequestMessage request)
         {
             try
@@ -144,6 +149,11 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
 
         public void Call(string methodName, params object[] args) => Answer<object>(methodName, args);
+
+        /// <summary>No Java reference is held here to release.</summary>
+        public void Dispose()
+        {
+        }
 
         public override string ToString() => _name;
 
