@@ -53,8 +53,8 @@ namespace Assets.Scripts
         public void SetDirection(Vector3 direction)
         {
             // Speed grows 0.1 per level; at level 5 with Speed 1 it is 1.5 units per second.
-            float speedIncrease = Speed + LevelDifficultyManager.Instance.CurrentLevel * 0.1f;
-            _direction = direction * speedIncrease;
+            float speed = Speed + LevelDifficultyManager.Instance.CurrentLevel * 0.1f;
+            _direction = direction * speed;
 
             _stopped = false;
         }

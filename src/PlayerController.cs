@@ -169,8 +169,8 @@ namespace Assets.Scripts
 			{
 				var currentLocalScale = _currentCubeTransform.localScale;
 				// The axis that grows is the one the cube was sliding along.
-				var xRotation = Mathf.Abs(_currentCubeScript.CurrentDirection.x) > 0.01f;
-				if (xRotation)
+				var movesAlongX = Mathf.Abs(_currentCubeScript.CurrentDirection.x) > 0.01f;
+				if (movesAlongX)
 				{
 					if (_nextCubeScale.x < 1)
 					{

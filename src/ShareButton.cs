@@ -5,7 +5,7 @@ namespace Assets.Scripts
 {
 	public class ShareButton : MonoBehaviour
 	{
-		private bool share;
+		private bool _isSharing;
 		public Camera ShareCameraWithUI;
 		public Camera ShareCameraWithoutUI;
 		private UIButton Button;
@@ -19,11 +19,11 @@ namespace Assets.Scripts
 		public void Share()
 		{
 			// The flag and the disabled button keep a second capture from starting while one runs.
-			if (share)
+			if (_isSharing)
 				return;
 
 			Button.isEnabled = false;
-			share = true;
+			_isSharing = true;
 
 			StartCoroutine(ShareInternal());
 		}
@@ -53,7 +53,7 @@ namespace Assets.Scripts
 			Destroy(imageOverview);
 			ShareManager.PerformShare(bytes);
 
-			share = false;
+			_isSharing = false;
 			Button.isEnabled = true;
 
 			// The share cameras are disabled again so they render only on demand.

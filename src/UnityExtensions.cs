@@ -13,16 +13,16 @@ namespace Assets.Scripts
 			area = new Rect();
 			if (r2.Overlaps(r1))
 			{
-				var f1 = Mathf.Min(r1.xMax, r2.xMax);
-				var f2 = Mathf.Max(r1.xMin, r2.xMin);
-				var f3 = Mathf.Min(r1.yMax, r2.yMax);
-				var f4 = Mathf.Max(r1.yMin, r2.yMin);
+				var xMax = Mathf.Min(r1.xMax, r2.xMax);
+				var xMin = Mathf.Max(r1.xMin, r2.xMin);
+				var yMax = Mathf.Min(r1.yMax, r2.yMax);
+				var yMin = Mathf.Max(r1.yMin, r2.yMin);
 
-				area.x = Mathf.Min(f1, f2);
-				area.y = Mathf.Min(f3, f4);
+				area.x = Mathf.Min(xMax, xMin);
+				area.y = Mathf.Min(yMax, yMin);
 				
-				area.width = Mathf.Max(0f, f1 - f2);
-				area.height = Mathf.Max(0f, f3 - f4);
+				area.width = Mathf.Max(0f, xMax - xMin);
+				area.height = Mathf.Max(0f, yMax - yMin);
 				return true;
 			}
 			return false;

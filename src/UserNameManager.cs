@@ -4,13 +4,13 @@ namespace Assets.Scripts
 {
 	public class UserNameManager : MonoBehaviour
 	{
-		private const string Username = "UserName";
+		private const string UserNameKey = "UserName";
 
 		public static string UserName
 		{
 			get
 			{
-				var username = PlayerPrefs.GetString(Username, null);
+				var username = PlayerPrefs.GetString(UserNameKey, null);
 				if (string.IsNullOrEmpty(username))
 				{
 					username = CreateRandomUserName();
@@ -22,7 +22,7 @@ namespace Assets.Scripts
 			}
 			set
 			{
-				PlayerPrefs.SetString(Username, value);
+				PlayerPrefs.SetString(UserNameKey, value);
 				PlayerPrefs.Save();
 			}
 		}

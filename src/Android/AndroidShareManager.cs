@@ -8,13 +8,13 @@ namespace Assets.Scripts.Android
         public static void ShareImage(byte[] imageBytes, string subject, string title, string message)
         {
             // Each share replaces the last one's file, so screenshots do not pile up.
-            string tempUri = Application.persistentDataPath + "/RainbowStack.png";
+            string imagePath = Application.persistentDataPath + "/RainbowStack.png";
 
             // Save the screenshot as PNG file
-            if (File.Exists(tempUri))
-                File.Delete(tempUri);
+            if (File.Exists(imagePath))
+                File.Delete(imagePath);
 
-            File.WriteAllBytes(tempUri, imageBytes);
+            File.WriteAllBytes(imagePath, imageBytes);
             
             var intentClass = new AndroidJavaClass("android.content.Intent");
             var intentObject = new AndroidJavaObject("android.content.Intent");
@@ -28,7 +28,7 @@ namespace Assets.Scripts.Android
             var uriClass = new AndroidJavaClass("android.net.Uri");
 
             // Create URI object from screenshot
-            var fileObject = new AndroidJavaObject("java.io.File", tempUri);
+            var fileObject = new AndroidJavaObject("java.io.File", imagePath);
             var uriObject = uriClass.CallStatic<AndroidJavaObject>("fromFile", fileObject);
             bool fileExists = fileObject.Call<bool>("exists");
             Debug.Log("File exist : " + fileExists);
