@@ -35,8 +35,7 @@ namespace Assets.Scripts
             // view with 2-unit sprite height gives 5 × 3 = 15.
             float targetScale = Mathf.Max(worldScreenWidth / _width, worldScreenHeight / _height) * 3f;
 
-            var scaleVector = new Vector3(targetScale, targetScale, 1);
-            transform.localScale = scaleVector;
+            transform.localScale = new Vector3(targetScale, targetScale, 1);
         }
     }
 }

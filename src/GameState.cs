@@ -372,8 +372,7 @@ namespace Assets.Scripts
         private void HideRatePanel()
         {
             _isRateQuestionVisible = false;
-            var tween = RatePanel.GetComponent<TweenAlpha>();
-            tween.PlayReverse();
+            RatePanel.GetComponent<TweenAlpha>().PlayReverse();
         }
 
         public void ShowRatePanel()

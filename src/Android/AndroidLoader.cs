@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using GoogleMobileAds.Api;
 
@@ -18,27 +17,22 @@ namespace Assets.Scripts.Android
             ShareManager.ShareAction = AndroidShareManager.ShareImage;
             IngameCryptoManager.Provider = new AndroidCryptoProvider();
 
-            Action rateAction = () =>
+            GameState.RateAction = () =>
             {
                 Application.OpenURL("market://details?id=evrilin.RainbowStack");
             };
 
-            GameState.RateAction = rateAction;
-
-            Action otherGamesAction = () =>
+            GameState.OtherGamesAction = () =>
             {
                 Application.OpenURL("market://details?id=at.evrilin.colorpath");
             };
-
-            GameState.OtherGamesAction = otherGamesAction;
 
 
             // The static flag keeps repeated Load calls, for example on scene reloads, from
             // creating a second ad object; the actions are rebound each time.
             if (!IsAdInitialized)
             {
-                GameObject adGO = new GameObject("AdMan");
-                _AdManager = adGO.AddComponent<AndroidAdManager>();
+                _AdManager = new GameObject("AdMan").AddComponent<AndroidAdManager>();
             }
             IsAdInitialized = true;
             GameState.HideAdAction = _AdManager.Hide;

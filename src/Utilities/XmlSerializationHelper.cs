@@ -27,10 +27,8 @@ namespace Assets.Scripts.Utilities
 					}
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				var error = ex.Message + ex.StackTrace;
-
 				// A bare throw rethrows with the original stack trace.
 				throw;
 			}
