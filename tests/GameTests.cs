@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// One test for each job, played through the host. At level 0 a cube reaches the tower's centre
+    /// One test for each thing the player does, played through the host. At level 0 a cube reaches the tower's centre
     /// 1.5 s after it spawns; "wait 0.7" then "tap" after a load drops it far off: a miss.
     /// </summary>
     public class GameTests

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The rules that the jobs rest on, where a fault would not show in a round.</summary>
+    /// <summary>The rules the game rests on, where a fault would not show in a round.</summary>
     public class RuleTests
     {
         [Fact]
