@@ -10,8 +10,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// One test for each thing the player does, played through the host. At level 0 a cube reaches the tower's centre
-    /// 1.5 s after it spawns; "wait 0.7" then "tap" after a load drops it far off: a miss.
+    /// One test for each thing the player does, played through the host. At level 0 a cube
+    /// reaches the tower's centre 1.5 s after it spawns; "wait 0.7" then "tap" after a load drops
+    /// it far off: a miss.
     /// </summary>
     public class GameTests
     {
